@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Threading;
-using WPFCustomMessageBox;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
 using System.Diagnostics;
