@@ -83,7 +83,8 @@ namespace RenraVia.Logic
 
         /// <summary>
         /// The board persists each page as a JPEG under its document folder. Returns the newest one
-        /// as a JPEG data URL, or null when the folder holds none.
+        /// as a JPEG data URL; throws when the folder holds none, so the save ends in the upload
+        /// error.
         /// </summary>
         public static string SaveLastPage()
         {
@@ -91,11 +92,7 @@ namespace RenraVia.Logic
             FileInfo lastPage = new DirectoryInfo(documentPath)
                 .GetFiles("*.jpg", SearchOption.AllDirectories)
                 .OrderByDescending(f => f.LastWriteTimeUtc)
-                .FirstOrDefault();
-            if (lastPage == null)
-            {
-                return null;
-            }
+                .First();
             return "data:image/jpeg;base64," + Convert.ToBase64String(File.ReadAllBytes(lastPage.FullName));
         }
     }
