@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using System.ComponentModel;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
