@@ -27,10 +27,11 @@ WebApplicationBuilder builder = WebApplication.CreateBuilder(args.Skip(3).ToArra
 builder.WebHost.ConfigureKestrel(k => k.ConfigureHttpsDefaults(h => h.ServerCertificate = certificate));
 WebApplication app = builder.Build();
 
-// The register answers only requests that carry an Authorization header.
+// The register and the file service answer only requests that carry an Authorization header.
 app.Use(async (context, next) =>
 {
-    if (context.Request.Path.StartsWithSegments("/Naplo/V3") && string.IsNullOrEmpty(context.Request.Headers.Authorization))
+    bool guarded = context.Request.Path.StartsWithSegments("/Naplo/V3") || context.Request.Path.StartsWithSegments("/fajlok");
+    if (guarded && string.IsNullOrEmpty(context.Request.Headers.Authorization))
     {
         context.Response.StatusCode = StatusCodes.Status401Unauthorized;
         return;
@@ -71,10 +72,6 @@ app.MapPost("/Naplo/V3/OpenBoard/FajlFeltoltes", async (HttpRequest request) =>
 
 app.MapPost("/fajlok/ideiglenes/feltoltes", async (HttpRequest request) =>
 {
-    if (string.IsNullOrEmpty(request.Headers.Authorization))
-    {
-        return Results.Unauthorized();
-    }
     IFormCollection form = await request.ReadFormAsync();
     IFormFile file = form.Files.FirstOrDefault();
     string utvonal = form["utvonal"];
