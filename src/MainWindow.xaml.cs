@@ -77,6 +77,7 @@ namespace RenraVia
             UserBasePopup.Placement = PlacementMode.Right;
             UserBasePopup.AllowsTransparency = true;
             UserButtonGrid.Children.Clear();
+            UserButtonGrid.ColumnDefinitions.Clear();
             Button logoutUserButton = CreateLogoutUserButton();
             ColumnDefinition columnDefinition = new ColumnDefinition { Style = FindResource("ColumnDefinitionStyle") as Style };
             UserButtonGrid.ColumnDefinitions.Add(columnDefinition);
@@ -126,6 +127,7 @@ namespace RenraVia
                 // Clearing also removes DontHaveLessonLabel, which is why it is added back when
                 // there are no lessons.
                 LessonListGrid.Children.Clear();
+                LessonListGrid.ColumnDefinitions.Clear();
                 if (lessonButtonList.Count == 0)
                 {
                     DontHaveLessonLabel.Visibility = Visibility.Visible;
