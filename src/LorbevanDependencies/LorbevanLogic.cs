@@ -96,13 +96,11 @@ namespace RenraVia.LorbevanDependencies
                     }
                     else
                     {
-                        string instCode = null;
-                        string username = null;
                         // Parses the access token only to read claims. A missing claim leaves the
                         // value null, which then shows up in URLs and the user.
-                        JwtSecurityToken handler = new JwtSecurityToken(loginResult.AccessToken);
-                        instCode = handler.Claims.FirstOrDefault(y => y.Type == "lorbevan:institute_code")?.Value;
-                        username = handler.Claims.FirstOrDefault(y => y.Type == "lorbevan:user_name")?.Value;
+                        JwtSecurityToken jwtToken = new JwtSecurityToken(loginResult.AccessToken);
+                        string instCode = jwtToken.Claims.FirstOrDefault(y => y.Type == "lorbevan:institute_code")?.Value;
+                        string username = jwtToken.Claims.FirstOrDefault(y => y.Type == "lorbevan:user_name")?.Value;
                         
                         UserToken = new Token();
                         UserToken.refresh_token = loginResult.RefreshToken;
@@ -116,13 +114,12 @@ namespace RenraVia.LorbevanDependencies
                         // register request.
                         UserAgent = "hu.ekreta.openboard/" + versionInfo.FileVersion;
                         // The Id is random for each login and does not come from the token.
-                        User LoggedInUser = new User
+                        CurrentUser = new User
                         {
                             Id = Guid.NewGuid().ToString(),
                             Name = username,
                             InstituteCode = instCode,
                         };
-                        CurrentUser = LoggedInUser;
                         // Must stay after the assignments above, because it reads UserToken,
                         // UserAgent and CurrentUser. Its errors are logged inside, so login still
                         // reports success.
@@ -372,12 +369,12 @@ namespace RenraVia.LorbevanDependencies
                     int fileIndex = feltoltottFajlokSzama + 1;
                     string filename = string.Format("Kep_{0}_{1}", fileIndex, created.ToString("yyyyMMdd_HHmm"));
 
-                    JwtSecurityToken handler = new JwtSecurityToken(UserToken.access_token);
-                    string intezmenyUnique = handler.Claims.FirstOrDefault(x => x.Type == "lorbevan:institute_unique_id")?.Value;
-                    string tanev = handler.Claims.FirstOrDefault(x => x.Type == "lorbevan:school_year_id")?.Value;
-                    OrarendElemUid oraUID = new OrarendElemUid(oraUId);
+                    JwtSecurityToken jwtToken = new JwtSecurityToken(UserToken.access_token);
+                    string intezmenyUnique = jwtToken.Claims.FirstOrDefault(x => x.Type == "lorbevan:institute_unique_id")?.Value;
+                    string tanev = jwtToken.Claims.FirstOrDefault(x => x.Type == "lorbevan:school_year_id")?.Value;
+                    OrarendElemUid orarendElemUid = new OrarendElemUid(oraUId);
                     // string.Format renders a missing claim as an empty path segment.
-                    string exactPath = string.Format("OpenBoard/{0}/{1}/{2}/{3}", intezmenyUnique, tanev, oraUID.Tipus, oraUID.Id);
+                    string exactPath = string.Format("OpenBoard/{0}/{1}/{2}/{3}", intezmenyUnique, tanev, orarendElemUid.Tipus, orarendElemUid.Id);
 
                     FileServiceHelper BinaryClient = new FileServiceHelper(configuration, UserToken.access_token);
                     // Strips only the JPEG data-URL prefix. Any other prefix makes
@@ -400,8 +397,8 @@ namespace RenraVia.LorbevanDependencies
                         client.Headers.Add("user-agent", UserAgent);
                         string url = CreateUrl("/OpenBoard/FajlFeltoltes");
                         byte[] response = client.UploadValues(url, "POST", valueCollection);
-                        string iddb = Encoding.UTF8.GetString(response);
-                        return JsonConvert.DeserializeObject<int>(iddb);
+                        string json = Encoding.UTF8.GetString(response);
+                        return JsonConvert.DeserializeObject<int>(json);
                     }
                     // Thrown only so the catch logs the failure and returns 0.
                     throw new Exception("Fájl feltöltése sikertelen!");
@@ -421,10 +418,7 @@ namespace RenraVia.LorbevanDependencies
         /// </summary>
         private static string CreateUrl(string functionName)
         {
-            string res;
-            res = Protocoll + CurrentUser.InstituteCode + HostName + NaploSubRoot + functionName;
-
-            return res;
+            return Protocoll + CurrentUser.InstituteCode + HostName + NaploSubRoot + functionName;
         }
     }
 }
