@@ -186,17 +186,16 @@ namespace RenraVia
                 bw.WorkerReportsProgress = true;
                 bw.DoWork += (o, args) =>
                 {
-                    var worker = o as BackgroundWorker;
                     var counter = LorbevanLogic.GetFeltolthetoFajlokSzama(LorbevanLogic.CurrentLesson.Uid);
                     BusinessLogic.OpenBoardInteraction();
                     if (counter > 0)
                     {
-                        var fileName = BusinessLogic.SaveLastPage(); 
+                        var base64EncodedPage = BusinessLogic.SaveLastPage(); 
                         // The third argument is the maximum minus what is still free; if the
                         // maximum were 10 and counter were 3, it passes 7. When counter is 0 or
                         // less nothing is uploaded, the result stays null and the completion
                         // handler shows the upload error.
-                        megFeltolthetoFajlokSzama = LorbevanLogic.PostFajlFeltoltes(fileName, LorbevanLogic.CurrentLesson.Uid, Constant.FeltolthetoFajlokMaxSzama - counter);
+                        megFeltolthetoFajlokSzama = LorbevanLogic.PostFajlFeltoltes(base64EncodedPage, LorbevanLogic.CurrentLesson.Uid, Constant.FeltolthetoFajlokMaxSzama - counter);
                     }
                 };
                 bw.RunWorkerCompleted += (o, args) =>
@@ -285,7 +284,6 @@ namespace RenraVia
                 LessonBaseButton.Click -= LessonBase_Click;
                 SaveBaseButton.Background = SetBackGround(InactiveColor);
                 SaveBaseButton.Click -= SaveBase_Click;
-                UserBasePopup.IsOpen = false;
                 UserBasePopup.IsOpen = false;
                 UserBaseText.Visibility = Visibility.Collapsed;
             }
@@ -469,8 +467,8 @@ namespace RenraVia
                         // A lesson with no free uploads is still clickable but gets its own style
                         // and MegteltLesson_Click, so the teacher is told why it cannot be chosen.
                         // The free count is queried once per lesson.
-                        bool freeCounter = LorbevanLogic.GetFeltolthetoFajlokSzama(lesson.Uid) > 0;
-                        if (freeCounter)
+                        bool hasFreeUploads = LorbevanLogic.GetFeltolthetoFajlokSzama(lesson.Uid) > 0;
+                        if (hasFreeUploads)
                         {
                             lessonButton.Click += SelectLesson_Click;
                         }
@@ -528,7 +526,7 @@ namespace RenraVia
                 SaveBaseButton.Background = SetBackGround(InactiveColor);
                 SaveBaseButton.Click -= SaveBase_Click;
                 // Shows the count that will be left after this upload: with 6 free it shows 5.
-                Label voltmar = new Label //hátralévő feltölthető fájlok
+                Label megFeltolthetoLabel = new Label //hátralévő feltölthető fájlok
                 {
                     HorizontalContentAlignment = HorizontalAlignment.Center,
                     VerticalContentAlignment = VerticalAlignment.Center,
@@ -538,7 +536,7 @@ namespace RenraVia
                     Margin = new Thickness(0),
                     Padding = new Thickness(0)
                 };
-                SaveBaseButton.Content = voltmar;
+                SaveBaseButton.Content = megFeltolthetoLabel;
             }
             else
             {
@@ -604,7 +602,7 @@ namespace RenraVia
             {
                 // Only the side effects on VersionHelper matter here; the completion handler
                 // judges success from its static state.
-                VersionDetail latestVersionDetail = VersionHelper.GetLatestVersionDetail();
+                VersionHelper.GetLatestVersionDetail();
             };
             bw.RunWorkerCompleted += (o, args) =>
             {
