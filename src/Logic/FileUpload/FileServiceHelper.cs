@@ -23,7 +23,7 @@ namespace RenraVia.Logic.FileUpload
         public FileUploadResponse Ideiglenes(IFileUploadRequest fileUploadRequest)
         {
             // RestSharp adds the boundary of the body to the multipart Content-Type header.
-            Dictionary<string, string> headers = token.GetAuthorizationHeaderWithMulitpartFrom();
+            Dictionary<string, string> headers = token.GetAuthorizationHeaderWithMultipartForm();
             List<File> fileList = new List<File>
             {
                 new File

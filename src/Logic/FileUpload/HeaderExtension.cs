@@ -8,7 +8,7 @@ namespace RenraVia.Logic.FileUpload
         /// Each call returns a new dictionary, so callers may add entries freely. A null token
         /// yields "Bearer " with nothing after it.
         /// </summary>
-        public static Dictionary<string, string> GetAuthorizationHeaderWithMulitpartFrom(this string token)
+        public static Dictionary<string, string> GetAuthorizationHeaderWithMultipartForm(this string token)
         {
             return
                 new Dictionary<string, string>
