@@ -8,7 +8,7 @@ using Xunit;
 namespace RenraVia.Tests
 {
     [Collection(StandInServerCollection.Name)]
-    public class StartJobTests
+    public class StartTests
     {
         [Fact]
         public void BoardIsStartedAndEnded()

@@ -6,9 +6,9 @@ using Xunit;
 namespace RenraVia.Tests
 {
     [Collection(StandInServerCollection.Name)]
-    public class LessonJobTests
+    public class LessonTests
     {
-        public LessonJobTests()
+        public LessonTests()
         {
             StandInServerFixture.SignIn();
         }

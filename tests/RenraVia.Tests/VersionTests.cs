@@ -4,7 +4,7 @@ using Xunit;
 namespace RenraVia.Tests
 {
     [Collection(StandInServerCollection.Name)]
-    public class VersionJobTests
+    public class VersionTests
     {
         [Fact]
         public void LatestVersionDetailComesFromTheVersionServer()

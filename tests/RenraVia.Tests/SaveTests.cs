@@ -8,11 +8,11 @@ using Xunit;
 namespace RenraVia.Tests
 {
     [Collection(StandInServerCollection.Name)]
-    public class SaveJobTests
+    public class SaveTests
     {
         private readonly StandInServerFixture server;
 
-        public SaveJobTests(StandInServerFixture server)
+        public SaveTests(StandInServerFixture server)
         {
             this.server = server;
             StandInServerFixture.SignIn();
